@@ -17,6 +17,7 @@ namespace BCJusticeFramework.Core
         public string Data { get { return Path.Combine(Root, "Data"); } }
         public string Logs { get { return Path.Combine(Root, "Logs"); } }
         public string Mugshots { get { return Path.Combine(Root, "Mugshots"); } }
+        public string ComputerAssets { get { return Path.Combine(Root, "ComputerAssets"); } }
         public string IniFile { get { return Path.Combine(Config, "BCJusticeFramework.ini"); } }
         public string CitationsXml { get { return Path.Combine(Config, "citations.xml"); } }
         public string ChargesXml { get { return Path.Combine(Config, "charges.xml"); } }

@@ -16,6 +16,10 @@ namespace BCJusticeFramework.Core
         public RealismSettings Realism = new RealismSettings();
         public CourtSettings Court = new CourtSettings();
         public KeybindSettings Keybinds = new KeybindSettings();
+        public CareerSettings Career = new CareerSettings();
+        public LoggingSettings Logging = new LoggingSettings();
+        public PrisonTransferSettings PrisonTransfer = new PrisonTransferSettings();
+        public ComputerSettings Computer = new ComputerSettings();
 
         public static BCJFSettings LoadOrCreate(string path, BCJFLogger log)
         {
@@ -64,6 +68,12 @@ namespace BCJusticeFramework.Core
                 case "Systems.EnablePersistentRecords": Systems.EnablePersistentRecords = Bool(value); break;
                 case "Systems.EnableDialogue": Systems.EnableDialogue = Bool(value); break;
                 case "Systems.EnableTrafficStopMenu": Systems.EnableTrafficStopMenu = Bool(value); break;
+                case "Systems.EnableCareerSystem": Systems.EnableCareerSystem = Bool(value); break;
+                case "Systems.EnableOfficerTracker": Systems.EnableOfficerTracker = Bool(value); break;
+                case "Systems.EnablePrisonerCustody": Systems.EnablePrisonerCustody = Bool(value); break;
+                case "Systems.EnablePrisonTransfers": Systems.EnablePrisonTransfers = Bool(value); break;
+                case "Systems.EnableEvidenceBox": Systems.EnableEvidenceBox = Bool(value); break;
+                case "Systems.EnableComputer": Systems.EnableComputer = Bool(value); break;
 
                 case "AI.EnableAIOfficers": AI.EnableAIOfficers = Bool(value); break;
                 case "AI.EnableAIStops": AI.EnableAIStops = Bool(value); break;
@@ -99,6 +109,18 @@ namespace BCJusticeFramework.Core
                 case "Keybinds.CourtDown": Keybinds.CourtDown = value; break;
                 case "Keybinds.CourtDetails": Keybinds.CourtDetails = value; break;
                 case "Keybinds.JailWaypoint": Keybinds.JailWaypoint = value; break;
+                case "Keybinds.OpenComputer": Keybinds.OpenComputer = value; break;
+
+                case "Career.EnableXP": Career.EnableXP = Bool(value); break;
+                case "Career.EnablePerformance": Career.EnablePerformance = Bool(value); break;
+                case "Career.EnablePromotions": Career.EnablePromotions = Bool(value); break;
+                case "Career.PrisonTransferXP": Career.PrisonTransferXP = Int(value); break;
+                case "Career.ProperProcedurePoints": Career.ProperProcedurePoints = Int(value); break;
+
+                case "Logging.LogCareer": Logging.LogCareer = Bool(value); break;
+
+                case "PrisonTransfer.MaxPrisonersPerBus": PrisonTransfer.MaxPrisonersPerBus = Int(value); break;
+                case "PrisonTransfer.MaxPrisonersPerCell": PrisonTransfer.MaxPrisonersPerCell = Int(value); break;
             }
         }
 
@@ -162,6 +184,18 @@ EnablePersistentRecords=true
 EnableDialogue=true
 ; Enables the traffic stop profile/action menu from F8 and the main menu.
 EnableTrafficStopMenu=true
+; Enables ranks, XP, performance points and promotions from ranks.xml.
+EnableCareerSystem=true
+; Enables the patrol unit roster used by the computer's Officer Tracker, Messages and Contacts.
+EnableOfficerTracker=true
+; Enables custody records for prisoners booked into cells.
+EnablePrisonerCustody=true
+; Enables prison transfer intake at the prison drop point.
+EnablePrisonTransfers=true
+; Enables the evidence case carried while evidence is unprocessed.
+EnableEvidenceBox=true
+; Enables the in-vehicle computer. Its own options live in computer.ini.
+EnableComputer=true
 
 [AI]
 ; Enables background AI officer activity through BCJF native systems.
@@ -226,6 +260,30 @@ CourtDown=NumPad2
 CourtDetails=Enter
 ; Sets GPS to the hardcoded BCJF jail / booking area after an arrest.
 JailWaypoint=J
+; Opens the in-vehicle computer.
+OpenComputer=P
+
+[Career]
+; Awards XP for career events.
+EnableXP=true
+; Awards performance points for career events.
+EnablePerformance=true
+; Promotes or demotes along the department's rank ladder by XP.
+EnablePromotions=true
+; XP for each completed prison transfer.
+PrisonTransferXP=50
+; Performance points for each completed prison transfer.
+ProperProcedurePoints=5
+
+[Logging]
+; If true, every career update is also written to Logs\BCJF.log.
+LogCareer=true
+
+[PrisonTransfer]
+; Prisoners per transport vehicle. Example: 8 fills one bus before a second is staged.
+MaxPrisonersPerBus=8
+; Prisoners per holding cell. Cells hold one prisoner in this version.
+MaxPrisonersPerCell=1
 ";
         }
 
@@ -248,6 +306,12 @@ JailWaypoint=J
             public bool EnablePersistentRecords = true;
             public bool EnableDialogue = true;
             public bool EnableTrafficStopMenu = true;
+            public bool EnableCareerSystem = true;
+            public bool EnableOfficerTracker = true;
+            public bool EnablePrisonerCustody = true;
+            public bool EnablePrisonTransfers = true;
+            public bool EnableEvidenceBox = true;
+            public bool EnableComputer = true;
         }
 
         public sealed class AISettings
@@ -300,6 +364,35 @@ JailWaypoint=J
             public string CourtDown = "NumPad2";
             public string CourtDetails = "Enter";
             public string JailWaypoint = "J";
+            public string OpenComputer = "P";
+        }
+
+        public sealed class CareerSettings
+        {
+            public bool EnableXP = true;
+            public bool EnablePerformance = true;
+            public bool EnablePromotions = true;
+            public int PrisonTransferXP = 50;
+            public int ProperProcedurePoints = 5;
+        }
+
+        public sealed class LoggingSettings
+        {
+            public bool LogCareer = true;
+        }
+
+        public sealed class PrisonTransferSettings
+        {
+            public int MaxPrisonersPerBus = 8;
+            public int MaxPrisonersPerCell = 1;
+        }
+
+        /// <summary>
+        /// Not read from this INI: computer.ini sets it when the computer starts.
+        /// </summary>
+        public sealed class ComputerSettings
+        {
+            public bool UseCustomComputerOverlay = true;
         }
     }
 }

@@ -17,6 +17,9 @@ namespace BCJusticeFramework.Models
         public string ParoleReason;
         public bool OnProbation;
         public bool OnParole;
+        public bool InCustody;
+        public string CustodyStatus;
+        public string HoldingCellText;
         /// <summary>
         /// Not stored in XML because it has no setter; it is rebuilt from the two name fields.
         /// </summary>

@@ -17,6 +17,7 @@ namespace BCJusticeFramework.Models
     public class OfficerDatabase
     {
         public List<OfficerProfile> Officers = new List<OfficerProfile>();
+        public List<OfficerUnitRecord> Units = new List<OfficerUnitRecord>();
     }
 
     [Serializable]
@@ -29,5 +30,7 @@ namespace BCJusticeFramework.Models
     public class JailDatabase
     {
         public List<CellRecord> Cells = new List<CellRecord>();
+        public List<PrisonerCustodyRecord> Custody = new List<PrisonerCustodyRecord>();
+        public List<PrisonTransferRecord> Transfers = new List<PrisonTransferRecord>();
     }
 }

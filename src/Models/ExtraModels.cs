@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace BCJusticeFramework.Models
 {
@@ -20,6 +21,11 @@ namespace BCJusticeFramework.Models
         public int TrafficStopsCompleted;
         public int PrisonersBooked;
         public int EvidenceCollected;
+        public int PrisonTransportsCompleted;
+        public int XP;
+        public int PerformancePoints;
+        public string Status;
+        public List<CareerLogRecord> CareerLog = new List<CareerLogRecord>();
 
         /// <summary>
         /// Uses PreferredTitle when set, else rank and surname, e.g. "Sergeant" and "Miles" give
@@ -47,6 +53,10 @@ namespace BCJusticeFramework.Models
         public string Result;
         public string OfficerId;
         public string Source;
+        public bool Processed;
+        public DateTime ProcessedDate;
+        public bool CourtReady;
+        public string ChainOfCustodyStatus;
         /// <summary>
         /// These default timestamps are set when the object is built and are replaced by stored
         /// values on load.
@@ -75,6 +85,12 @@ namespace BCJusticeFramework.Models
         public int CellNumber;
         public string CivilianId;
         public bool Occupied;
+        /// <summary>
+        /// Stays null unless set, so readers fall back to Occupied as one prisoner. It is not
+        /// saved, because loading would turn a missing list into an empty one.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public List<string> CivilianIds;
         public DateTime ReleaseEligible;
         public bool Locked = true;
         public DateTime Placed = DateTime.Now;
