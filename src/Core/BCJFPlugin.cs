@@ -21,6 +21,11 @@ namespace BCJusticeFramework.Core
         public TrafficStopSystem TrafficStops { get; private set; }
         public ArrestDetectionSystem ArrestDetection { get; private set; }
         public CourtSystem Court { get; private set; }
+        public CareerSystem Career { get; private set; }
+        public OfficerRegistrySystem OfficerRegistry { get; private set; }
+        public PrisonerCustodySystem Custody { get; private set; }
+        public PrisonTransferSystem PrisonTransfers { get; private set; }
+        public EvidenceBoxSystem EvidenceBox { get; private set; }
         public JailSystem Jail { get; private set; }
         public MugshotSystem Mugshots { get; private set; }
         public BackupSystem Backup { get; private set; }
@@ -29,6 +34,7 @@ namespace BCJusticeFramework.Core
         public AITrafficStopWorldSystem AIWorldScenes { get; private set; }
         public CourtMenu CourtMenu { get; private set; }
         public BCJFMenuSystem MenuSystem { get; private set; }
+        public OfficerComputerOverlay Computer { get; private set; }
         public Integration.ProviderManager Providers { get; private set; }
 
         /// <summary>
@@ -53,6 +59,7 @@ namespace BCJusticeFramework.Core
 
             Settings = BCJFSettings.LoadOrCreate(Paths.IniFile, Logger);
             DefaultFileGenerator.EnsureDefaultFiles(Paths, Logger);
+            ApiGuideGenerator.Generate(Paths, Logger);
 
             Providers = new Integration.ProviderManager(Logger);
             Providers.Load();
@@ -66,16 +73,22 @@ namespace BCJusticeFramework.Core
             Radio = new RadioSystem(Settings, Logger);
             Dialogue = new DialogueSystem(Settings, Logger, Catalogs);
             Court = new CourtSystem(Settings, Logger, Database, Radio);
+            Career = new CareerSystem(Settings, Logger, Database, Radio);
+            OfficerRegistry = new OfficerRegistrySystem(Settings, Logger, Database);
+            Custody = new PrisonerCustodySystem(Settings, Logger, Database, Radio);
+            PrisonTransfers = new PrisonTransferSystem(Settings, Logger, Database, Radio, Career);
+            EvidenceBox = new EvidenceBoxSystem(Settings, Logger, Database, Radio);
             AIAutomation = new AIAutomationSystem(Database, Court, Radio, Catalogs);
             AIWorldScenes = new AITrafficStopWorldSystem(Settings, Logger, Database, Radio, AIAutomation);
             Mugshots = new MugshotSystem(Paths, Logger, Radio, Database);
-            Jail = new JailSystem(Settings, Logger, Database, Radio, Mugshots);
+            Jail = new JailSystem(Settings, Logger, Database, Radio, Mugshots, Custody);
             Backup = new BackupSystem(Settings, Logger, Radio);
             TrafficStops = new TrafficStopSystem(Settings, Logger, Database, Radio, Dialogue);
             ArrestDetection = new ArrestDetectionSystem(Settings, Logger, Database, Radio, Jail);
             AISimulation = new AISimulationSystem(Settings, Logger, Database, Radio, Court, Jail, Backup, AIAutomation, AIWorldScenes);
             CourtMenu = new CourtMenu(Settings, Database);
-            MenuSystem = new BCJFMenuSystem(Settings, Database, Catalogs, Radio, Court, TrafficStops);
+            MenuSystem = new BCJFMenuSystem(Settings, Database, Catalogs, Radio, Court, TrafficStops, EvidenceBox);
+            Computer = new OfficerComputerOverlay(Settings, Database, Radio, Career, Logger, Paths);
 
             IsRunning = true;
             Radio.Push("BCJF online. Core systems loaded.");
@@ -109,6 +122,12 @@ namespace BCJusticeFramework.Core
             SafeTick("AISimulation", () => AISimulation.Tick());
             SafeTick("CourtMenu", () => CourtMenu.Tick());
             SafeTick("MenuSystem", () => MenuSystem.Tick());
+            SafeTick("Career", () => Career.Tick());
+            SafeTick("OfficerRegistry", () => OfficerRegistry.Tick());
+            SafeTick("Custody", () => Custody.Tick());
+            SafeTick("PrisonTransfers", () => PrisonTransfers.Tick());
+            SafeTick("EvidenceBox", () => EvidenceBox.Tick());
+            SafeTick("Computer", () => Computer.Tick());
 
             SafeTick("AutoSave", () =>
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using BCJusticeFramework.Core;
+using BCJusticeFramework.Integration;
 using BCJusticeFramework.Models;
 using BCJusticeFramework.Systems;
 using BCJusticeFramework.UI;
@@ -37,11 +38,13 @@ namespace BCJusticeFramework.Services
             foreach (CitationRecord c in session.Citations)
             {
                 civ.Citations.Add(c);
+                BCJFApi.RaiseCitationSubmitted(civ, c);
             }
 
             foreach (WarningRecord w in session.Warnings)
             {
                 civ.Warnings.Add(w);
+                BCJFApi.RaiseWarningSubmitted(civ, w);
             }
 
             // The arrest report is only filed and sent to court when it carries at least one
@@ -59,6 +62,7 @@ namespace BCJusticeFramework.Services
                 }
 
                 civ.Arrests.Add(session.ArrestReport);
+                BCJFApi.RaiseArrestReportSubmitted(civ, session.ArrestReport);
                 _court.SubmitArrestReportToCourt(civ.Id, session.OfficerId, session.ArrestReport);
             }
 

@@ -1,3 +1,4 @@
+using BCJusticeFramework.Integration;
 using BCJusticeFramework.Models;
 
 namespace BCJusticeFramework.Services
@@ -18,7 +19,9 @@ namespace BCJusticeFramework.Services
         public void AddEvidence(CivilianProfile civ, string type, string result, string officerId)
         {
             if (civ == null) return;
-            civ.Evidence.Add(new EvidenceRecord { Type = type, Result = result, OfficerId = officerId, Source = "Player Investigation" });
+            EvidenceRecord record = new EvidenceRecord { Type = type, Result = result, OfficerId = officerId, Source = "Player Investigation" };
+            civ.Evidence.Add(record);
+            BCJFApi.RaiseEvidenceCollected(civ, record);
             _db.IncrementOfficerActivity(officerId, 0, 0, 1);
             _db.MarkDirty();
         }

@@ -7,10 +7,10 @@ namespace BCJusticeFramework.Systems
 {
  public sealed class JailSystem
  {
-  private readonly BCJFSettings _settings; private readonly BCJFLogger _log; private readonly DatabaseService _db; private readonly RadioSystem _radio; private readonly MugshotSystem _mugshot;
+  private readonly BCJFSettings _settings; private readonly BCJFLogger _log; private readonly DatabaseService _db; private readonly RadioSystem _radio; private readonly MugshotSystem _mugshot; private readonly PrisonerCustodySystem _custody;
   private Rage.Object _cell1Blocker; private Rage.Object _cell2Blocker; private Rage.Object _cell3Blocker;
   private CivilianProfile _activePrisoner; private Ped _activePed; private int _debounce;
-  public JailSystem(BCJFSettings settings,BCJFLogger log,DatabaseService db,RadioSystem radio,MugshotSystem mugshot){_settings=settings;_log=log;_db=db;_radio=radio;_mugshot=mugshot;}
+  public JailSystem(BCJFSettings settings,BCJFLogger log,DatabaseService db,RadioSystem radio,MugshotSystem mugshot,PrisonerCustodySystem custody){_settings=settings;_log=log;_db=db;_radio=radio;_mugshot=mugshot;_custody=custody;}
   /// <summary>
   /// Switching to a different prisoner resets the mugshot flow, while re-setting the same prisoner
   /// keeps its progress. A null profile is ignored, and the one-argument overload keeps the current
@@ -225,6 +225,7 @@ namespace BCJusticeFramework.Systems
     // out from the prisoner's court cases.
     record.ReleaseEligible=CalculateReleaseEligible(_activePrisoner.Id);
     _db.IncrementOfficerActivity("PLAYER",0,1,0);
+    _custody.Book(_activePrisoner,"PLAYER",record.CellNumber);
     MovePedToAssignedCell(record.CellNumber);
     _radio.Push(_activePrisoner.FullName+" booked into Cell "+record.CellNumber+".");
     _log.Info("[BOOKING] "+_activePrisoner.FullName+" booked into Cell "+record.CellNumber+".");

@@ -258,6 +258,7 @@ namespace BCJusticeFramework.Systems
             }
 
             transfer.Status = "Complete";
+            _db.GetOrCreateOfficer("PLAYER").PrisonTransportsCompleted++;
 
             // Points are awarded once per completed transfer, regardless of how many prisoners
             // were counted.

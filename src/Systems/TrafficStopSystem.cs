@@ -1,4 +1,4 @@
-using System; using System.Collections.Generic; using System.Linq; using BCJusticeFramework.Core; using BCJusticeFramework.Models; using BCJusticeFramework.Services; using LSPD_First_Response.Mod.API; using Rage; using Rage.Native;
+using System; using System.Collections.Generic; using System.Linq; using BCJusticeFramework.Core; using BCJusticeFramework.Integration; using BCJusticeFramework.Models; using BCJusticeFramework.Services; using LSPD_First_Response.Mod.API; using Rage; using Rage.Native;
 
 namespace BCJusticeFramework.Systems
 {
@@ -141,6 +141,7 @@ namespace BCJusticeFramework.Systems
             State=TrafficStopState.Active; CurrentCivilian=civ; CurrentCivilian.TimesStopped++;
             CurrentCivilian.StopHistory.Add(new TrafficStopRecord{OfficerId=aiOfficer?"AI":"PLAYER",StopType=aiOfficer?"AI Traffic Stop":"Player Traffic Stop",Location="LSPDFR Pullover",Outcome="Active",Notes="Traffic stop detected by LSPDFR pullover system."});
             _db.IncrementOfficerActivity(aiOfficer?"AI":"PLAYER",1,0,0); _db.MarkDirty();
+            BCJFApi.RaiseTrafficStopStarted(CurrentCivilian);
             _radio.Push((aiOfficer?"AI unit":"Player unit")+" initiating traffic stop with "+CurrentCivilian.FullName+".");
             _protectionZoneActive=true; _radio.Push("Traffic stop protection zone established.");
             _log.Info("Traffic stop started with "+CurrentCivilian.FullName);
@@ -180,7 +181,7 @@ namespace BCJusticeFramework.Systems
             if(CurrentCivilian==null || CurrentCivilian.StopHistory.Count==0) return;
             var r=CurrentCivilian.StopHistory[CurrentCivilian.StopHistory.Count-1];
             // MarkDirty only when something actually changed.
-            if(r.Ended==default(DateTime)){ r.Outcome=outcome; r.Ended=DateTime.Now; _db.MarkDirty(); }
+            if(r.Ended==default(DateTime)){ r.Outcome=outcome; r.Ended=DateTime.Now; _db.MarkDirty(); BCJFApi.RaiseTrafficStopEnded(CurrentCivilian); }
         }
 
         public void AskQuestion(string categoryName) { _dialogue.AskRandom(categoryName); }

@@ -4,6 +4,7 @@ using System.Linq;
 using Rage;
 using LSPD_First_Response.Mod.API;
 using BCJusticeFramework.Core;
+using BCJusticeFramework.Integration;
 using BCJusticeFramework.Models;
 using BCJusticeFramework.Services;
 
@@ -326,6 +327,7 @@ namespace BCJusticeFramework.Systems
                 JudgeNotes = "Case filed and awaiting first appearance."
             };
             _db.AddCourtCase(c);
+            BCJFApi.RaiseCourtCaseCreated(c);
             var civ = _db.GetById(civilianId);
             if (civ != null) civ.CourtCases.Add(c);
             _radio.Push("Court case scheduled with " + c.JudgeName + ".");
@@ -366,6 +368,7 @@ namespace BCJusticeFramework.Systems
                 }
                 _radio.Push("Court update: Failure to appear. Bench warrant issued.");
                 _db.MarkDirty();
+                BCJFApi.RaiseCourtCaseFinalized(c);
                 return;
             }
 
@@ -400,6 +403,7 @@ namespace BCJusticeFramework.Systems
             }
             _radio.Push("Court case finalized: " + c.Verdict + ".");
             _db.MarkDirty();
+            BCJFApi.RaiseCourtCaseFinalized(c);
         }
 
         private string GetPrimaryChargeName(ArrestRecord report)

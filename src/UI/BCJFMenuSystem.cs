@@ -24,6 +24,7 @@ namespace BCJusticeFramework.UI
         private readonly CourtSystem _court;
         private readonly EvidenceService _evidence;
         private readonly TrafficStopSystem _trafficStops;
+        private readonly EvidenceBoxSystem _evidenceBox;
 
         private readonly MenuPool _pool = new MenuPool();
         private UIMenu _mainMenu;
@@ -34,7 +35,7 @@ namespace BCJusticeFramework.UI
         /// </summary>
         private int _debounce;
 
-        public BCJFMenuSystem(BCJFSettings settings, DatabaseService db, XmlCatalogService catalogs, RadioSystem radio, CourtSystem court, TrafficStopSystem trafficStops)
+        public BCJFMenuSystem(BCJFSettings settings, DatabaseService db, XmlCatalogService catalogs, RadioSystem radio, CourtSystem court, TrafficStopSystem trafficStops, EvidenceBoxSystem evidenceBox)
         {
             _settings = settings;
             _db = db;
@@ -42,6 +43,7 @@ namespace BCJusticeFramework.UI
             _radio = radio;
             _court = court;
             _trafficStops = trafficStops;
+            _evidenceBox = evidenceBox;
             // The evidence service is built here on the same database, so results saved from these
             // menus go into the same store that the profile counts read from.
             _evidence = new EvidenceService(_db);
@@ -699,11 +701,13 @@ namespace BCJusticeFramework.UI
         }
 
         /// <summary>
-        /// Each test result is stored against the given profile and also read out over the radio.
+        /// Each test result is stored against the given profile, goes into the evidence case and is
+        /// also read out over the radio.
         /// </summary>
         private void SaveEvidence(CivilianProfile civ, string type, string result)
         {
             _evidence.AddEvidence(civ, type, result, "PLAYER");
+            _evidenceBox.RegisterEvidence(civ);
             _radio.Push(type + " result: " + result);
         }
 

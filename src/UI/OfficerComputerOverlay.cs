@@ -792,6 +792,7 @@ namespace BCJusticeFramework.UI
                     {
                         _activeEmailSubject = subjects[Clamp(_selectedRow, 0, subjects.Count - 1)];
                         MarkAppNotificationsRead("Email");
+                        if (_readNotificationKeys.Add("email:subject:" + _activeEmailSubject)) SaveReadState();
                         _selectedRow = 0;
                         _radio.Push("BCJF Email opened: " + _activeEmailSubject + ".");
                     }
@@ -1148,8 +1149,7 @@ namespace BCJusticeFramework.UI
                 }
                 else
                 {
-                    // These "email:subject:" keys are never added by MarkAppNotificationsRead,
-                    // which adds "email:case:" keys, so every row here shows Unread.
+                    // Opening an email adds its "email:subject:" key, so that row shows Read.
                     for (int i = 0; i < subjects.Count && i < 9; i++)
                     {
                         string key = "email:subject:" + subjects[i];

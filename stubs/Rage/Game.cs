@@ -16,7 +16,7 @@ namespace Rage
         private static readonly HashSet<Keys> KeysDown = new HashSet<Keys>();
         private static bool _paused;
         private static string _shownHelp;
-        private static bool _helpThisFrame;
+        private static string _frameHelp;
 
         public static Player LocalPlayer { get; set; }
 
@@ -35,16 +35,10 @@ namespace Rage
         public static void DisplayNotification(string text) { Print("[notification] " + Plain(text)); }
 
         /// <summary>
-        /// Help text is redrawn every frame by its caller; it is printed only when it changes or
-        /// comes back after a frame without it.
+        /// Help text is redrawn every frame by its caller and the frame shows the last one set; it
+        /// is printed only when it changes or comes back after a frame without it.
         /// </summary>
-        public static void DisplayHelp(string text)
-        {
-            _helpThisFrame = true;
-            if (text == _shownHelp) return;
-            _shownHelp = text;
-            Print("[help] " + Plain(text));
-        }
+        public static void DisplayHelp(string text) { _frameHelp = text; }
 
         public static bool IsKeyDown(Keys key) { return KeysDown.Contains(key); }
 
@@ -61,8 +55,9 @@ namespace Rage
         {
             GameFiber.ResumeAll();
             NativeFunction.EndFrame();
-            if (!_helpThisFrame) _shownHelp = null;
-            _helpThisFrame = false;
+            if (_frameHelp != null && _frameHelp != _shownHelp) Print("[help] " + Plain(_frameHelp));
+            _shownHelp = _frameHelp;
+            _frameHelp = null;
             KeysDown.Clear();
         }
 
