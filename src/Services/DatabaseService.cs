@@ -223,7 +223,7 @@ namespace BCJusticeFramework.Services
                 return;
             }
 
-            Officers.Officers.Add(new OfficerProfile { Id = "PLAYER", FirstName = "Jerome", LastName = "Miles", Rank = "Sergeant", Department = "LSPD", Division = "Patrol", Callsign = "1-LINCOLN-18", PreferredTitle = "Sergeant Miles" });
+            Officers.Officers.Add(new OfficerProfile { Id = "PLAYER", FirstName = "Jerome", LastName = "Miles", Rank = "Sergeant", Department = "LSPD", Division = "Patrol", Callsign = "1-LINCOLN-18", PreferredTitle = "Sergeant Miles", XP = 1100 });
             MarkDirty();
         }
 

@@ -83,7 +83,7 @@ namespace BCJusticeFramework.Systems
                 Ped officer = new Ped("s_m_y_cop_01", spawn + policeVeh.RightVector * 2.0f, heading);
                 // The suspect faces the opposite way from the officer, so the two peds look toward
                 // each other.
-                Ped suspect = new Ped("a_m_y_business_01", spawn + suspectVeh.RightVector * 2.0f, heading + 180.0f);
+                Ped suspect = new Ped("a_m_y_business_01", suspectVeh.Position + suspectVeh.RightVector * 2.0f, heading + 180.0f);
 
                 // Each entity is made persistent only if it was really created, so the game does
                 // not remove scene props before CleanupExpiredScenes deletes them.

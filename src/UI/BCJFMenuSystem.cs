@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using Rage;
 using Rage.Native;
@@ -83,6 +84,12 @@ namespace BCJusticeFramework.UI
                 // Each press builds a new profile menu and adds it to the pool. The profile shown
                 // is read at the moment of the press.
                 OpenTrafficStopProfileMenu(true);
+            }
+
+            if (Game.IsKeyDown(ParseKey(_settings.Keybinds.JailWaypoint, Keys.J)) && _debounce == 0)
+            {
+                _debounce = 25;
+                SetJailWaypoint();
             }
         }
 
@@ -533,11 +540,16 @@ namespace BCJusticeFramework.UI
             CCWSession session = new CCWSession { CivilianId = civ.Id, OfficerId = "PLAYER" };
             UIMenu menu = new UIMenu("Arrest Report", "SELECT CHARGES");
             _pool.Add(menu);
+            Dictionary<UIMenuItem, ChargeItem> chargeItems = new Dictionary<UIMenuItem, ChargeItem>();
 
             foreach (ChargeGroup group in _catalogs.Charges.Groups)
             {
                 foreach (ChargeItem item in group.Items)
-                    menu.AddItem(new UIMenuCheckboxItem(item.Name + " ($" + item.TotalFine + ")", false, group.Name));
+                {
+                    UIMenuCheckboxItem checkbox = new UIMenuCheckboxItem(item.Name + " ($" + item.TotalFine + ")", false, group.Name);
+                    chargeItems[checkbox] = item;
+                    menu.AddItem(checkbox);
+                }
             }
 
             UIMenuCheckboxItem noticeToAppear = new UIMenuCheckboxItem("Notice To Appear", false, "Require court appearance.");
@@ -576,7 +588,11 @@ namespace BCJusticeFramework.UI
                         {
                             Group = checkbox.Description,
                             Name = StripFine(checkbox.Text),
-                            Fine = ExtractFine(checkbox.Text)
+                            Fine = ExtractFine(checkbox.Text),
+                            MinMonths = chargeItems[checkbox].MinMonths,
+                            MaxMonths = chargeItems[checkbox].MaxMonths,
+                            MinYears = chargeItems[checkbox].MinYears,
+                            MaxYears = chargeItems[checkbox].MaxYears
                         });
                     }
                 }

@@ -80,6 +80,7 @@ namespace BCJusticeFramework.Tests
                 Entity[] scene = World.GetAllPeds().Where(p => p != world.Player).Cast<Entity>().Concat(World.GetAllVehicles()).ToArray();
                 Assert.Equal(new[] { "s_m_y_cop_01", "a_m_y_business_01", "police", "asea" }, scene.Select(e => e.Model.Name));
                 Assert.All(scene, e => Assert.True(e.IsPersistent));
+                Assert.Equal(2f, scene[1].DistanceTo(scene[3].Position), 3);
                 Assert.Equal("AI Traffic Stop", civ.StopHistory.Single().StopType);
                 Assert.True(world.Said("AI unit is conducting a visible roadside traffic stop nearby."));
 

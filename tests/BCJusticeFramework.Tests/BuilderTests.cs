@@ -43,6 +43,7 @@ namespace BCJusticeFramework.Tests
                 ChargeRecord charge = arrest.Charges.Single();
                 Assert.Equal("Driving Under the Influence", charge.Name);
                 Assert.Equal(1500, charge.Fine);
+                Assert.Equal(new[] { 3, 12 }, new[] { charge.MinMonths, charge.MaxMonths });
                 CourtCase courtCase = core.Database.Court.Cases.Single();
                 Assert.Same(arrest, courtCase.ArrestReport);
                 Assert.Equal("Scheduled", courtCase.Status);

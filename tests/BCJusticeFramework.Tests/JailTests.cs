@@ -33,6 +33,8 @@ namespace BCJusticeFramework.Tests
                 Assert.Same(civ, core.ArrestDetection.LastArrestedCivilian);
                 Assert.Same(ped, core.ArrestDetection.LastArrestedPed);
                 Assert.Equal(1, world.Count("RADIO: Player arrested " + civ.FullName + "."));
+                world.Press(Keys.J);
+                Assert.True(world.Said("Waypoint set to BCJF jail / booking area."));
 
                 world.Player.Position = new Vector3(BCJFJailLocations.MugshotMarkerX, BCJFJailLocations.MugshotMarkerY, BCJFJailLocations.MugshotMarkerZ);
                 world.Ticks(1);

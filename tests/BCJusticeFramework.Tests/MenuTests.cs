@@ -18,7 +18,7 @@ namespace BCJusticeFramework.Tests
 
                 world.Press(Keys.Down, Keys.Down, Keys.Return);
                 Assert.Contains("[menu] Officer | BCJF OFFICER PROFILE\n  > Name\n", world.Screen.Replace("\r", ""));
-                Assert.Contains("-- Sergeant Miles", world.Screen);
+                Assert.Contains("-- Police Cadet Miles", world.Screen);
                 world.Press(Keys.F9, Keys.Down, Keys.Return);
                 Assert.Contains("[menu] Civilian | ", world.Screen);
                 world.Press(Keys.F9, Keys.Down, Keys.Down, Keys.Down, Keys.Down, Keys.Return);
