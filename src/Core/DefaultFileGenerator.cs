@@ -301,7 +301,7 @@ namespace BCJusticeFramework.Core
     <Charge name=""Possession of Methamphetamine"" fine=""1000"" probation_chance=""50"" min_months=""3"" max_months=""6""/>
     <Charge name=""Possession of Heroin"" fine=""1000"" probation_chance=""50"" min_months=""3"" max_months=""6""/>
     <Charge name=""Possession with Intent to Distribute"" fine=""1000"" probation_chance=""50"" min_months=""3"" max_months=""6""/>
-    <Charge name=""Drug Trafficking"" traffic=""true"" fine=""1500"" susp_chance=""50"" min_susp=""3"" max_susp=""12"" probation_chance=""60"" min_months=""3"" max_months=""12""/>
+    <Charge name=""Drug Trafficking"" fine=""1500"" probation_chance=""60"" min_months=""3"" max_months=""12""/>
     <Charge name=""Drug Manufacturing / Distribution Operation"" fine=""1000"" probation_chance=""50"" min_months=""3"" max_months=""6""/>
     <Charge name=""Possession of Drug Paraphernalia"" fine=""1000"" probation_chance=""50"" min_months=""3"" max_months=""6""/>
     <Charge name=""Open Container of Drugs in Vehicle"" traffic=""true"" fine=""1500"" susp_chance=""50"" min_susp=""3"" max_susp=""12"" probation_chance=""60"" min_months=""3"" max_months=""12""/>

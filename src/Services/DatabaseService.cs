@@ -30,7 +30,8 @@ namespace BCJusticeFramework.Services
 
         /// <summary>
         /// A missing or unreadable file yields an empty set, and the defaults are then added and
-        /// written straight back, so a failed load can replace the file on disk.
+        /// written straight back; an unreadable file is first copied aside, so its records are not
+        /// lost.
         /// </summary>
         public void LoadAll()
         {
@@ -234,7 +235,8 @@ namespace BCJusticeFramework.Services
 
         /// <summary>
         /// Returns null for a missing file or any read or parse error, which callers replace with
-        /// an empty set.
+        /// an empty set. A file that fails is kept as a ".bak" copy beside it before SaveAll
+        /// rewrites it.
         /// </summary>
         private T Load<T>(string path) where T : class
         {
@@ -254,6 +256,15 @@ namespace BCJusticeFramework.Services
             catch (Exception ex)
             {
                 _log.Warn("DB load failed " + path + ": " + ex.Message);
+                try
+                {
+                    File.Copy(path, path + ".bak", true);
+                }
+                catch (Exception copyEx)
+                {
+                    _log.Warn("DB backup failed " + path + ": " + copyEx.Message);
+                }
+
                 return null;
             }
         }

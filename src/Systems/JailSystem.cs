@@ -13,10 +13,10 @@ namespace BCJusticeFramework.Systems
   public JailSystem(BCJFSettings settings,BCJFLogger log,DatabaseService db,RadioSystem radio,MugshotSystem mugshot,PrisonerCustodySystem custody){_settings=settings;_log=log;_db=db;_radio=radio;_mugshot=mugshot;_custody=custody;}
   /// <summary>
   /// Switching to a different prisoner resets the mugshot flow, while re-setting the same prisoner
-  /// keeps its progress. A null profile is ignored, and the one-argument overload keeps the current
-  /// ped.
+  /// keeps its progress. A null profile, or a prisoner already held in a cell, is ignored, and the
+  /// one-argument overload keeps the current ped.
   /// </summary>
-  public void SetActivePrisoner(CivilianProfile civ){SetActivePrisoner(civ,_activePed);}   public void SetActivePrisoner(CivilianProfile civ,Ped ped){if(civ==null)return; if(_activePrisoner==null||_activePrisoner.Id!=civ.Id)_mugshot.Reset(); _activePrisoner=civ;_activePed=ped;}
+  public void SetActivePrisoner(CivilianProfile civ){SetActivePrisoner(civ,_activePed);}   public void SetActivePrisoner(CivilianProfile civ,Ped ped){if(civ==null||_db.Jail.Cells.Exists(c=>c.Occupied&&c.CivilianId==civ.Id))return; if(_activePrisoner==null||_activePrisoner.Id!=civ.Id)_mugshot.Reset(); _activePrisoner=civ;_activePed=ped;}
   public void Tick()
   {
    // The debounce counts down once per tick. While it is above zero, InteractPressed returns
@@ -110,8 +110,8 @@ namespace BCJusticeFramework.Systems
   }
   private void HandleMugshotButton()
   {
-   if(_activePed==null||!_activePed.Exists())return;
-
+   // A prisoner with no ped, such as the database fallback, is still photographed; the facing
+   // steps skip a missing ped themselves.
    if(_mugshot.State==MugshotState.FrontReady)
    {
     // The 500 ms sleep lets the ped settle before the screen is captured. It blocks the calling
@@ -230,6 +230,8 @@ namespace BCJusticeFramework.Systems
     _radio.Push(_activePrisoner.FullName+" booked into Cell "+record.CellNumber+".");
     _log.Info("[BOOKING] "+_activePrisoner.FullName+" booked into Cell "+record.CellNumber+".");
     _db.MarkDirty();
+    // The booked prisoner is no longer active, so a press at another cell cannot book them again.
+    _activePrisoner=null;_activePed=null;
    }
   }
   private void MovePedToAssignedCell(int cellNumber)

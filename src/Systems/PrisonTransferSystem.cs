@@ -132,9 +132,10 @@ namespace BCJusticeFramework.Systems
         public PrisonTransferRecord QueueTransfer(bool playerDriving)
         {
             // Records still "In Holding" are included too, so a transfer can be queued without
-            // MarkAwaitingTransfer having been called first.
+            // MarkAwaitingTransfer having been called first. Prisoners already on a transfer are
+            // left out.
             var queued = _db.Jail.Custody.Where(x =>
-                !x.Transferred &&
+                !x.Transferred && x.Status != "Transport Scheduled" &&
                 (x.TransferReady || x.Status == "Awaiting Transfer" || x.Status == "In Holding")).ToList();
 
             if (queued.Count == 0)

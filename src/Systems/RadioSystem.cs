@@ -17,6 +17,6 @@ namespace BCJusticeFramework.Systems
   /// at 60 ticks per second, so for example 5 seconds gives 300 ticks. The first message shows
   /// immediately.
   /// </summary>
-  public void Tick(){if(!_settings.Radio.EnableRadioNetwork||_queue.Count==0)return;if(_cooldown>0){_cooldown--;return;}Game.DisplayNotification("~b~BCJF Radio~s~: "+_queue.Dequeue());_cooldown=_settings.Radio.DisplaySeconds*60;}
+  public void Tick(){if(!_settings.Radio.EnableRadioNetwork)return;if(_cooldown>0){_cooldown--;return;}if(_queue.Count==0)return;Game.DisplayNotification("~b~BCJF Radio~s~: "+_queue.Dequeue());_cooldown=_settings.Radio.DisplaySeconds*60;}
  }
 }

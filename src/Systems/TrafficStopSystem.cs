@@ -34,16 +34,19 @@ namespace BCJusticeFramework.Systems
                 if(!_wasInPullover && inPullover)
                 {
                     CivilianProfile civ=null;
-                    // Any failure reading the suspect leaves civ null and falls through to a
-                    // random civilian, so a stop is always recorded even without a readable ped.
+                    // Any failure reading the suspect leaves civ null and no tracked suspect, and
+                    // falls through to a random civilian, so a stop is always recorded even without
+                    // a readable ped.
+                    SetCurrentSuspect(null);
                     try{var suspect=Functions.GetPulloverSuspect(Functions.GetCurrentPullover()); SetCurrentSuspect(suspect); civ=GetOrCreateProfileForPed(suspect);}catch(Exception e){_log.Warn("[TrafficStopSystem] Could not read pullover suspect: "+e.Message);}
                     if(civ==null) civ=_db.CreateRandomCivilian();
                     OnTrafficStopStarted(civ,false);
                 }
-                // Falling edge only; when RequireOfficerReturnToVehicle is set this moves to
+                // Falling edge only, and only for a stop still active (Leave Scene has already
+                // cleared it); when RequireOfficerReturnToVehicle is set this moves to
                 // OfficerReturningToVehicle and the clear happens in the check below once the
                 // player is in any vehicle.
-                if(_wasInPullover && !inPullover) OnTrafficStopEnded();
+                if(_wasInPullover && !inPullover && State==TrafficStopState.Active) OnTrafficStopEnded();
                 if(State==TrafficStopState.Active && _protectionZoneActive) { RunProtectionZone(); }
                 // Any vehicle counts, not only the patrol car.
                 if(State==TrafficStopState.OfficerReturningToVehicle && Game.LocalPlayer.Character.Exists() && Game.LocalPlayer.Character.IsInAnyVehicle(false)) { OnOfficerReturnedToVehicle(); }

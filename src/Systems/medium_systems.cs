@@ -229,8 +229,8 @@ namespace BCJusticeFramework.Systems
 
         public void OnPedArrested(string first, string last, bool aiOfficer)
         {
-            // This overload does not set LastArrestedPed, so the jail receives whichever ped was
-            // seen last.
+            // A civilian known only by name has no ped, so the jail receives none.
+            LastArrestedPed = null;
             OnPedArrested(_db.GetOrCreateCivilian(first, last), aiOfficer);
         }
     }

@@ -35,8 +35,8 @@ namespace BCJusticeFramework.UI
                 Game.IsPaused = true;
             }
             if (!_open) return;
-            // The case list is re-read each tick. If cases are removed, _index can end up past the
-            // new count.
+            // The case list is re-read each tick. If cases are removed, _index is pulled back to
+            // the last case.
             var cases = _db.Court.Cases.ToList();
             if (cases.Count == 0)
             {
@@ -44,6 +44,7 @@ namespace BCJusticeFramework.UI
                 if (Game.IsKeyDown(ParseKey(_settings.Keybinds.MenuBack, Keys.Back))) Close();
                 return;
             }
+            if (_index >= cases.Count) _index = cases.Count - 1;
             // Wraps in both directions. With 4 cases, down from index 3 gives 0, and up from 0
             // gives (0-1+4)%4 = 3.
             if ((Game.IsKeyDown(ParseKey(_settings.Keybinds.CourtDown, Keys.NumPad2)) || Game.IsKeyDown(Keys.Down)) && _debounce == 0) { _index = (_index + 1) % cases.Count; _debounce = 15; }

@@ -100,8 +100,12 @@ namespace BCJusticeFramework.UI
 
             // This toggle runs before the hidden-state check, so the open key works while the
             // computer is closed. It returns straight away so the same key press is not also
-            // handled as app input.
-            if (Pressed(ParseKey(_settings.Keybinds.OpenComputer, Keys.P)))
+            // handled as app input. In the Browser a letter or Space key is typed into the search
+            // instead.
+            Keys openKey = ParseKey(_settings.Keybinds.OpenComputer, Keys.P);
+            ComputerApp openApp = _state == ComputerState.App ? GetSelectedApp() : null;
+            bool typedInBrowser = openApp != null && openApp.Id == "Browser" && ((openKey >= Keys.A && openKey <= Keys.Z) || openKey == Keys.Space);
+            if (!typedInBrowser && Pressed(openKey))
             {
                 ToggleComputer();
                 return;
@@ -662,9 +666,11 @@ namespace BCJusticeFramework.UI
                 HandleBrowserTyping();
             }
 
-            // Rows are capped at 12 for every app, whatever the app actually shows. Handlers that
-            // index a list clamp the row again themselves.
-            if (Game.IsKeyDown(Keys.Down)) _selectedRow = Math.Min(_selectedRow + 1, 12);
+            // Rows are capped at 12 for every app, whatever the app actually shows, except the
+            // contact list, which scrolls to its last contact. Handlers that index a list clamp
+            // the row again themselves.
+            int lastRow = app.Id == "Contacts" && _activeContactCall == null ? Math.Max(0, GetContactPeople().Count - 1) : 12;
+            if (Game.IsKeyDown(Keys.Down)) _selectedRow = Math.Min(_selectedRow + 1, lastRow);
             else if (Game.IsKeyDown(Keys.Up)) _selectedRow = Math.Max(_selectedRow - 1, 0);
             else if (Game.IsKeyDown(Keys.Left)) { CycleSetting(-1); _debounce = 12; return; }
             else if (Game.IsKeyDown(Keys.Right)) { CycleSetting(1); _debounce = 12; return; }
@@ -782,7 +788,14 @@ namespace BCJusticeFramework.UI
             {
                 if (_activeDocumentTitle != null)
                 {
-                    _radio.Push("BCJF Document action completed: " + _activeDocumentTitle + ".");
+                    // Rows match DrawDocumentViewer: Sign, Forward, then Return To Email.
+                    if (_selectedRow == 0) _radio.Push("BCJF Document signed: " + _activeDocumentTitle + ".");
+                    else if (_selectedRow == 1) _radio.Push("BCJF Document forwarded: " + _activeDocumentTitle + ".");
+                    else if (_selectedRow == 2)
+                    {
+                        _activeDocumentTitle = null;
+                        _selectedRow = 0;
+                    }
                 }
                 else if (_activeEmailSubject == null)
                 {
@@ -841,6 +854,13 @@ namespace BCJusticeFramework.UI
                         _radio.Push(_activeContactCall + " is not connected. Try again later or wait for a callback.");
                     }
                 }
+            }
+            else if (app.Id == "Reports" && _activeReportType != null)
+            {
+                // Rows match the draft's actions in DrawReportsApp.
+                if (_selectedRow == 0) _radio.Push("BCJF Report submitted: " + _activeReportType + ".");
+                else if (_selectedRow == 1) _radio.Push("BCJF Report emailed to supervisor: " + _activeReportType + ".");
+                else if (_selectedRow == 2) _radio.Push("BCJF Report draft saved: " + _activeReportType + ".");
             }
             else if (app.Id == "Reports")
             {
@@ -1229,7 +1249,9 @@ namespace BCJusticeFramework.UI
                 DrawLine(0, "BCJF Contacts | Enter = Call Selected Contact");
                 List<string> contacts = GetContactPeople();
                 int row = 1;
-                for (int i = 0; i < contacts.Count && i < 10; i++) DrawSelectableLine(row++, contacts[i], _selectedRow == i);
+                // Ten contacts are shown at a time, scrolled so the selected one stays in view.
+                int first = Math.Max(0, _selectedRow - 9);
+                for (int i = first; i < contacts.Count && i < first + 10; i++) DrawSelectableLine(row++, contacts[i], _selectedRow == i);
             }
         }
 

@@ -97,6 +97,19 @@ namespace BCJusticeFramework.Tests
         }
 
         [Fact]
+        public void QueuedPrisonersAreNotQueuedAgain()
+        {
+            using (TestWorld world = new TestWorld())
+            {
+                var core = world.StartCore();
+                core.Custody.Book(core.Database.CreateRandomCivilian(), "PLAYER", 1);
+                Assert.Single(core.PrisonTransfers.QueueTransfer(false).CivilianIds);
+                Assert.Null(core.PrisonTransfers.QueueTransfer(false));
+                Assert.True(world.Said("No prisoners are ready for transfer."));
+            }
+        }
+
+        [Fact]
         public void SavedTransfersAreCompletedLatestFirstAtThePrisonDropOff()
         {
             using (TestWorld world = new TestWorld())

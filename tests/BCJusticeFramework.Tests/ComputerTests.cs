@@ -28,6 +28,13 @@ namespace BCJusticeFramework.Tests
                 Assert.Contains("BCJF CAREER  v1.0.0\n  Officer: ", Normal(world.Screen));
                 world.Press(Keys.Back, Keys.Down, Keys.Right, Keys.Return);
                 Assert.Contains("BCJF OFFICER TRACKER  v1.0.0\n  Active Officer Units\n  1-ADAM-12 | Officer | Patrol | Available\n", Normal(world.Screen));
+                world.Press(Keys.Back, Keys.Right, Keys.Right, Keys.Right, Keys.Return, Keys.Return, Keys.Return);
+                Assert.True(world.Said("BCJF Report submitted: Arrest Report."));
+                world.Press(Keys.Back, Keys.Back, Keys.Left, Keys.Left, Keys.Left, Keys.Left, Keys.Left, Keys.Return);
+                for (int i = 0; i < 13; i++) world.Press(Keys.Down);
+                world.Press(Keys.Return);
+                Assert.Contains("Active Call: Blaine County Sheriff Desk", world.Screen);
+                world.Press(Keys.Back);
                 world.Press(Keys.Back, Keys.Back);
                 Assert.False(Game.IsPaused);
                 Assert.StartsWith("[screen] cleared", world.Screen.Substring(world.Screen.LastIndexOf("[screen]")));
@@ -77,7 +84,9 @@ namespace BCJusticeFramework.Tests
                 world.Player.CurrentVehicle = new Vehicle("police", world.Player.Position, 0f);
 
                 world.Press(Keys.P, Keys.Down, Keys.Down, Keys.Right, Keys.Right, Keys.Return, Keys.J, Keys.A, Keys.I, Keys.L);
-                Assert.Contains("Search: jail", world.Screen);
+                world.Press(Keys.P);
+                Assert.Contains("Search: jailp", world.Screen);
+                world.Press(Keys.Back);
                 world.Press(Keys.Return);
                 Assert.Contains("BCJF JAIL  v1.0.0\n  Holding Cells\n  Cell 1 | 0/1 | Locked\n", Normal(world.Screen));
 
@@ -85,6 +94,10 @@ namespace BCJusticeFramework.Tests
                 Assert.Contains("> [Unread] Welcome To BCJF Computer OS", world.Screen);
                 world.Press(Keys.Return);
                 Assert.Contains("Email: Welcome To BCJF Computer OS\n  From: BCJF System", Normal(world.Screen));
+                world.Press(Keys.Return, Keys.Return);
+                Assert.True(world.Said("BCJF Document signed: Attachment - Welcome To BCJF Computer OS."));
+                world.Press(Keys.Down, Keys.Down, Keys.Return);
+                Assert.Contains("Email: Welcome To BCJF Computer OS", world.Screen.Substring(world.Screen.LastIndexOf("[screen]")));
                 world.Press(Keys.Back);
                 Assert.Contains("> [Read] Welcome To BCJF Computer OS\n    [Unread] Dispatch Bulletin - Patrol Briefing", Normal(world.Screen));
                 Assert.Contains("email:subject:Welcome To BCJF Computer OS", File.ReadAllText(world.Root("Config", "computer_read_state.ini")));

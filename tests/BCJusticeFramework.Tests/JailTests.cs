@@ -61,6 +61,19 @@ namespace BCJusticeFramework.Tests
         }
 
         [Fact]
+        public void LatestCivilianWithoutAPedIsStillPhotographed()
+        {
+            using (TestWorld world = new TestWorld())
+            {
+                var core = world.StartCore();
+                CivilianProfile civ = core.Database.CreateRandomCivilian();
+                world.TakeMugshots();
+                Assert.Equal(MugshotState.Complete, core.Mugshots.State);
+                Assert.True(File.Exists(world.Root("Mugshots", civ.Id + "_Left.png")));
+            }
+        }
+
+        [Fact]
         public void CaptureOutOfOrderIsIgnored()
         {
             using (TestWorld world = new TestWorld())
@@ -125,6 +138,12 @@ namespace BCJusticeFramework.Tests
                 core.Database.SaveAll();
                 Assert.Contains("<HoldingCell>1</HoldingCell>", File.ReadAllText(world.Root("Data", "JailCells.xml")));
 
+                world.Player.Position = new Vector3(BCJFJailLocations.Cell2DoorX, BCJFJailLocations.Cell2DoorY, BCJFJailLocations.Cell2DoorZ);
+                world.Press(Keys.Y, Keys.Y);
+                Assert.True(world.Said("Cell 2 locked."));
+                Assert.False(core.Database.GetCell(2).Occupied);
+                Assert.Equal(1, world.PlayerOfficer.PrisonersBooked);
+                world.Player.Position = door;
                 world.Press(Keys.Y);
                 Assert.False(cell.Occupied);
                 Assert.Null(cell.CivilianId);

@@ -51,6 +51,9 @@ namespace BCJusticeFramework.Tests
                 Assert.Contains("[help] BCJF Court [1/2]\nfirst | Scheduled", world.Screen.Replace("\r", ""));
                 world.Press(Keys.Down);
                 Assert.Contains("[help] BCJF Court [2/2]\nsecond | Finalized", world.Screen.Replace("\r", ""));
+                core.Database.Court.Cases.RemoveAt(1);
+                world.Ticks(1);
+                Assert.Contains("[help] BCJF Court [1/1]\nfirst | Scheduled", world.Screen.Replace("\r", ""));
                 world.Press(Keys.Down, Keys.Return);
                 Assert.Contains("[notification] BCJF Court Case\nfirst\n", world.Screen.Replace("\r", ""));
                 world.Press(Keys.Back);

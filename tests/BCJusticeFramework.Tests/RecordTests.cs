@@ -69,6 +69,7 @@ namespace BCJusticeFramework.Tests
                 Assert.Contains("DB load failed", world.Screen);
                 Assert.Empty(db.Court.Cases);
                 Assert.Contains("<CourtDatabase", File.ReadAllText(world.Root("Data", "CourtCases.xml")));
+                Assert.Equal("<CourtDatabase><Cases>", File.ReadAllText(world.Root("Data", "CourtCases.xml.bak")));
                 Assert.Equal("Kent", db.PlayerOfficer.LastName);
                 Assert.Equal(2, db.Officers.Officers.Count);
 
