@@ -669,8 +669,7 @@ namespace BCJusticeFramework.UI
             // Rows are capped at 12 for every app, whatever the app actually shows, except the
             // contact list, which scrolls to its last contact. Handlers that index a list clamp
             // the row again themselves.
-            int lastRow = app.Id == "Contacts" && _activeContactCall == null ? Math.Max(0, GetContactPeople().Count - 1) : 12;
-            if (Game.IsKeyDown(Keys.Down)) _selectedRow = Math.Min(_selectedRow + 1, lastRow);
+            if (Game.IsKeyDown(Keys.Down)) _selectedRow = Math.Min(_selectedRow + 1, app.Id == "Contacts" && _activeContactCall == null ? Math.Max(0, GetContactPeople().Count - 1) : 12);
             else if (Game.IsKeyDown(Keys.Up)) _selectedRow = Math.Max(_selectedRow - 1, 0);
             else if (Game.IsKeyDown(Keys.Left)) { CycleSetting(-1); _debounce = 12; return; }
             else if (Game.IsKeyDown(Keys.Right)) { CycleSetting(1); _debounce = 12; return; }
