@@ -29,8 +29,8 @@ namespace BCJusticeFramework.Systems
         {
             // Units free = max setting minus active units, clamped at zero. For example, a max of
             // 3 with 3 active gives 0, so the request is refused.
-            int cap = Math.Max(0, _settings.AI.MaxBackupResponders - _activeResponders);
-            if (cap <= 0)
+            int freeUnits = Math.Max(0, _settings.AI.MaxBackupResponders - _activeResponders);
+            if (freeUnits <= 0)
             {
                 _radio.Push("No units currently available for " + type + ".");
                 return;

@@ -287,9 +287,7 @@ namespace BCJusticeFramework.UI
 
                 foreach (DialogueQuestion question in category.Questions)
                 {
-                    // This copy gives each handler below its own question to ask.
-                    DialogueQuestion localQuestion = question;
-                    UIMenuItem questionItem = new UIMenuItem(localQuestion.Text, "Ask this question.");
+                    UIMenuItem questionItem = new UIMenuItem(question.Text, "Ask this question.");
                     categoryMenu.AddItem(questionItem);
 
                     // One handler is added per question, and each one checks for its own item.
@@ -299,7 +297,7 @@ namespace BCJusticeFramework.UI
                     {
                         if (item == questionItem)
                         {
-                            _trafficStops.AskSpecificQuestion(localQuestion);
+                            _trafficStops.AskSpecificQuestion(question);
                         }
                     });
                 }
@@ -433,9 +431,9 @@ namespace BCJusticeFramework.UI
                 // The notice choice goes onto the session as well as onto each record built below.
                 session.SyncNoticeToAppear(noticeToAppear.Checked);
 
-                foreach (UIMenuItem tmp in menu.MenuItems)
+                foreach (UIMenuItem menuItem in menu.MenuItems)
                 {
-                    UIMenuCheckboxItem checkbox = tmp as UIMenuCheckboxItem;
+                    UIMenuCheckboxItem checkbox = menuItem as UIMenuCheckboxItem;
                     // The notice checkbox shares the menu with the offence checkboxes, so it is
                     // skipped here to keep it from being recorded as an offence.
                     if (checkbox != null && checkbox.Checked && checkbox != noticeToAppear)
@@ -507,9 +505,9 @@ namespace BCJusticeFramework.UI
 
                 session.SyncNoticeToAppear(noticeToAppear.Checked);
 
-                foreach (UIMenuItem tmp in menu.MenuItems)
+                foreach (UIMenuItem menuItem in menu.MenuItems)
                 {
-                    UIMenuCheckboxItem checkbox = tmp as UIMenuCheckboxItem;
+                    UIMenuCheckboxItem checkbox = menuItem as UIMenuCheckboxItem;
                     if (checkbox != null && checkbox.Checked && checkbox != noticeToAppear)
                     {
                         // A description with no '|' gives a single part. In that case the group
@@ -579,9 +577,9 @@ namespace BCJusticeFramework.UI
 
                 session.SyncNoticeToAppear(noticeToAppear.Checked);
 
-                foreach (UIMenuItem tmp in menu.MenuItems)
+                foreach (UIMenuItem menuItem in menu.MenuItems)
                 {
-                    UIMenuCheckboxItem checkbox = tmp as UIMenuCheckboxItem;
+                    UIMenuCheckboxItem checkbox = menuItem as UIMenuCheckboxItem;
                     if (checkbox != null && checkbox.Checked && checkbox != noticeToAppear)
                     {
                         session.ArrestReport.Charges.Add(new ChargeRecord

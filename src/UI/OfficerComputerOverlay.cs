@@ -1296,13 +1296,13 @@ namespace BCJusticeFramework.UI
         {
             if (_activeReportType != null)
             {
-                CivilianProfile civGenerated = GetLatestCivilian();
+                CivilianProfile subject = GetLatestCivilian();
                 DrawLine(0, "Report Draft: " + _activeReportType);
                 DrawLine(1, "Officer: PLAYER");
-                DrawLine(2, "Subject: " + (civGenerated != null ? civGenerated.FullName : "No active subject"));
+                DrawLine(2, "Subject: " + (subject != null ? subject.FullName : "No active subject"));
                 DrawLine(3, "Date: " + DateTime.Now.ToString("MMMM d, yyyy h:mm tt"));
                 DrawLine(4, "Narrative: Auto-generated from BCJF records.");
-                DrawLine(5, "Evidence: " + (civGenerated != null ? civGenerated.Evidence.Count.ToString() : "0"));
+                DrawLine(5, "Evidence: " + (subject != null ? subject.Evidence.Count.ToString() : "0"));
                 DrawLine(6, "Court Sync: Ready");
 
                 DrawSelectableLine(8, "Submit Report", _selectedRow == 0);
@@ -1922,11 +1922,11 @@ namespace BCJusticeFramework.UI
                 {
                     // This is a vertical linear gradient, where t runs from 0 on the top row to 1
                     // on the bottom row. The guard avoids dividing by zero when the height is 1.
-                    float t = height <= 1 ? 0f : (float)y / (float)(height - 1);
-                    int r = (int)((start.R * (1 - t)) + (end.R * t));
-                    int gg = (int)((start.G * (1 - t)) + (end.G * t));
-                    int b = (int)((start.B * (1 - t)) + (end.B * t));
-                    using (Pen pen = new Pen(Color.FromArgb(r, gg, b))) g.DrawLine(pen, 0, y, width, y);
+                    float t = height <= 1 ? 0f : (float)y / (height - 1);
+                    int red = (int)((start.R * (1 - t)) + (end.R * t));
+                    int green = (int)((start.G * (1 - t)) + (end.G * t));
+                    int blue = (int)((start.B * (1 - t)) + (end.B * t));
+                    using (Pen pen = new Pen(Color.FromArgb(red, green, blue))) g.DrawLine(pen, 0, y, width, y);
                 }
                 using (Brush shade = new SolidBrush(Color.FromArgb(90, 0, 0, 0))) g.FillRectangle(shade, 0, 0, width, Math.Max(42, height / 8));
                 using (Font f = new Font("Arial", Math.Max(12, width / 34), FontStyle.Bold))

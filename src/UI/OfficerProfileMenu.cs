@@ -16,20 +16,20 @@ namespace BCJusticeFramework.UI
         /// </summary>
         public void Open()
         {
-            var op = _db.PlayerOfficer;
-            if (op == null) return;
+            var officer = _db.PlayerOfficer;
+            if (officer == null) return;
             UIMenu m = new UIMenu("Officer", "BCJF OFFICER PROFILE");
             _pool.Add(m);
-            m.AddItem(new UIMenuItem("Name", op.DisplayName));
-            m.AddItem(new UIMenuItem("Department", op.Department));
-            m.AddItem(new UIMenuItem("Division", op.Division));
-            m.AddItem(new UIMenuItem("Callsign", op.Callsign));
+            m.AddItem(new UIMenuItem("Name", officer.DisplayName));
+            m.AddItem(new UIMenuItem("Department", officer.Department));
+            m.AddItem(new UIMenuItem("Division", officer.Division));
+            m.AddItem(new UIMenuItem("Callsign", officer.Callsign));
             // Counters are shown as they are stored on the officer record and are not recalculated
             // from records.
-            m.AddItem(new UIMenuItem("Citations Issued", op.CitationsIssued.ToString()));
-            m.AddItem(new UIMenuItem("Warnings Issued", op.WarningsIssued.ToString()));
-            m.AddItem(new UIMenuItem("Arrests Made", op.ArrestsMade.ToString()));
-            m.AddItem(new UIMenuItem("Cases Submitted", op.CasesSubmitted.ToString()));
+            m.AddItem(new UIMenuItem("Citations Issued", officer.CitationsIssued.ToString()));
+            m.AddItem(new UIMenuItem("Warnings Issued", officer.WarningsIssued.ToString()));
+            m.AddItem(new UIMenuItem("Arrests Made", officer.ArrestsMade.ToString()));
+            m.AddItem(new UIMenuItem("Cases Submitted", officer.CasesSubmitted.ToString()));
             m.Visible = true;
         }
     }
