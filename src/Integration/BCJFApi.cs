@@ -2,7 +2,6 @@ using System;
 using BCJusticeFramework.Models;
 using Rage;
 using BCJusticeFramework.Core;
-using BCJusticeFramework.Integration;
 
 namespace BCJusticeFramework.Integration
 {

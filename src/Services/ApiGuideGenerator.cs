@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using BCJusticeFramework.Core;
-using BCJusticeFramework.Services;
 
 namespace BCJusticeFramework.Services
 {

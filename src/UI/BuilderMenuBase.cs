@@ -3,7 +3,6 @@ using System.Linq;
 using BCJusticeFramework.Core;
 using BCJusticeFramework.Models;
 using BCJusticeFramework.Services;
-using BCJusticeFramework.UI;
 using Rage;
 using RAGENativeUI;
 using RAGENativeUI.Elements;

@@ -4,9 +4,7 @@ using System.IO;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
-using System.Runtime.CompilerServices;
 using System.Linq;
-using Microsoft.CSharp.RuntimeBinder;
 using Rage;
 using Rage.Native;
 using System.Windows.Forms;
@@ -19,12 +17,12 @@ namespace BCJusticeFramework.UI
 {
     public sealed class OfficerComputerOverlay
     {
-        private readonly BCJusticeFramework.Core.BCJFSettings _settings;
-        private readonly BCJusticeFramework.Services.DatabaseService _db;
-        private readonly BCJusticeFramework.Systems.RadioSystem _radio;
-        private readonly BCJusticeFramework.Systems.CareerSystem _career;
-        private readonly BCJusticeFramework.Services.BCJFLogger _log;
-        private readonly BCJusticeFramework.Core.BCJFPaths _paths;
+        private readonly BCJFSettings _settings;
+        private readonly DatabaseService _db;
+        private readonly RadioSystem _radio;
+        private readonly CareerSystem _career;
+        private readonly BCJFLogger _log;
+        private readonly BCJFPaths _paths;
 
         private readonly List<ComputerApp> _apps = new List<ComputerApp>();
         private readonly List<string> _backgrounds = new List<string>();
@@ -62,17 +60,17 @@ namespace BCJusticeFramework.UI
         private string _activeReportType = null;
         private string _activeDocumentTitle = null;
 
-        public OfficerComputerOverlay(BCJusticeFramework.Core.BCJFSettings settings, BCJusticeFramework.Services.DatabaseService db, BCJusticeFramework.Systems.RadioSystem radio, BCJusticeFramework.Systems.CareerSystem career)
+        public OfficerComputerOverlay(BCJFSettings settings, DatabaseService db, RadioSystem radio, CareerSystem career)
             : this(settings, db, radio, career, null, null)
         {
         }
 
-        public OfficerComputerOverlay(BCJusticeFramework.Core.BCJFSettings settings, BCJusticeFramework.Services.DatabaseService db, BCJusticeFramework.Systems.RadioSystem radio, BCJusticeFramework.Systems.CareerSystem career, BCJusticeFramework.Services.BCJFLogger log)
+        public OfficerComputerOverlay(BCJFSettings settings, DatabaseService db, RadioSystem radio, CareerSystem career, BCJFLogger log)
             : this(settings, db, radio, career, log, null)
         {
         }
 
-        public OfficerComputerOverlay(BCJusticeFramework.Core.BCJFSettings settings, BCJusticeFramework.Services.DatabaseService db, BCJusticeFramework.Systems.RadioSystem radio, BCJusticeFramework.Systems.CareerSystem career, BCJusticeFramework.Services.BCJFLogger log, BCJusticeFramework.Core.BCJFPaths paths)
+        public OfficerComputerOverlay(BCJFSettings settings, DatabaseService db, RadioSystem radio, CareerSystem career, BCJFLogger log, BCJFPaths paths)
         {
             _settings = settings;
             _db = db;
@@ -1426,7 +1424,7 @@ namespace BCJusticeFramework.UI
                     using (StreamWriter sw = new StreamWriter(_availableUpdatesFile, false))
                     {
                         sw.WriteLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
-                        sw.WriteLine("<BCJFComputerAvailableUpdates frameworkVersion=\"0.1.0\">");
+                        sw.WriteLine("<BCJFComputerAvailableUpdates frameworkVersion=\"" + BCJFVersion.Current + "\">");
                         foreach (ComputerApp app in _apps)
                             sw.WriteLine("  <App id=\"" + app.Id + "\" latestVersion=\"1.0.0\" notes=\"Current beta release.\" />");
                         sw.WriteLine("</BCJFComputerAvailableUpdates>");
