@@ -140,9 +140,9 @@ namespace BCJusticeFramework.Systems
     if(blocker!=null && blocker.Exists())return;
     var m=new Model("prop_mp_barrier_02b");
     if(!m.IsLoaded)m.LoadAndWait();
-    // Every branch, cells 1 to 3, uses the same -0.9 X offset. Any other cell number gets the door
-    // point itself.
-    var pos=(cell==1)? new Vector3(x-0.9f,y,z):(cell==2? new Vector3(x-0.9f,y,z):(cell==3? new Vector3(x-0.9f,y,z):new Vector3(x,y,z)));
+    // Cells 1 to 3 all use the same -0.9 X offset. Any other cell number gets the door point
+    // itself.
+    var pos=cell>=1&&cell<=3? new Vector3(x-0.9f,y,z):new Vector3(x,y,z);
     blocker=new Rage.Object(m,pos);
     blocker.IsPositionFrozen=true;
     blocker.IsVisible=false;
